@@ -1,13 +1,16 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace Meltatra.IO
 {
     /// <summary>
     /// A first-in first-out queue of fixed-size records kept in a file, so its items survive a
-    /// restart. The file holds the head index and the count, then the records in the layout that
-    /// the item type's marshalling gives.
+    /// restart. The file holds the head index and the count, then the records: each public field
+    /// of the item type in order, a string in the characters its MarshalAs SizeConst gives
+    /// (UTF-16, zero-padded) and a DateTime in eight bytes.
     /// </summary>
     public class FileQueue
     {
@@ -17,13 +20,19 @@ namespace Meltatra.IO
         private readonly Type _ItemType;
         private readonly int _Capacity;
         private readonly int _ItemSize;
+        private readonly FieldInfo[] _Fields;
 
         public FileQueue(string path, Type itemType, int capacity)
         {
             _Path = path;
             _ItemType = itemType;
             _Capacity = capacity;
-            _ItemSize = Marshal.SizeOf(itemType);
+            _Fields = itemType.GetFields(BindingFlags.Public | BindingFlags.Instance);
+
+            foreach (FieldInfo field in _Fields)
+            {
+                _ItemSize += FieldSize(field);
+            }
         }
 
         public int Count
@@ -49,15 +58,16 @@ namespace Meltatra.IO
                 }
 
                 byte[] buffer = new byte[_ItemSize];
-                IntPtr ptr = Marshal.AllocHGlobal(_ItemSize);
-                try
+                int offset = 0;
+
+                foreach (FieldInfo field in _Fields)
                 {
-                    Marshal.StructureToPtr(item, ptr, false);
-                    Marshal.Copy(ptr, buffer, 0, _ItemSize);
-                }
-                finally
-                {
-                    Marshal.FreeHGlobal(ptr);
+                    object value = field.GetValue(item);
+                    byte[] data = field.FieldType == typeof(DateTime)
+                        ? BitConverter.GetBytes(((DateTime)value).ToBinary())
+                        : Encoding.Unicode.GetBytes((string)value ?? "");
+                    Array.Copy(data, 0, buffer, offset, Math.Min(data.Length, FieldSize(field)));
+                    offset += FieldSize(field);
                 }
 
                 stream.Position = HEADER_SIZE + (long)(header[0] + header[1]) * _ItemSize;
@@ -112,15 +122,26 @@ namespace Meltatra.IO
             stream.Position = HEADER_SIZE + (long)header[0] * _ItemSize;
             stream.Read(buffer, 0, buffer.Length);
 
-            GCHandle handle = GCHandle.Alloc(buffer, GCHandleType.Pinned);
-            try
+            object item = Activator.CreateInstance(_ItemType);
+            int offset = 0;
+
+            foreach (FieldInfo field in _Fields)
             {
-                return Marshal.PtrToStructure(handle.AddrOfPinnedObject(), _ItemType);
+                field.SetValue(item, field.FieldType == typeof(DateTime)
+                    ? (object)DateTime.FromBinary(BitConverter.ToInt64(buffer, offset))
+                    : Encoding.Unicode.GetString(buffer, offset, FieldSize(field)).TrimEnd('\0'));
+                offset += FieldSize(field);
             }
-            finally
-            {
-                handle.Free();
-            }
+
+            return item;
+        }
+
+        private static int FieldSize(FieldInfo field)
+        {
+            if (field.FieldType == typeof(DateTime)) return 8;
+            if (field.FieldType == typeof(string)) return field.GetCustomAttribute<MarshalAsAttribute>().SizeConst * 2;
+
+            throw new NotSupportedException(string.Format("{0} cannot be queued", field.FieldType));
         }
 
         private static int[] ReadHeader(FileStream stream)

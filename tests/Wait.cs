@@ -1,0 +1,31 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+
+namespace Tests
+{
+    static class Wait
+    {
+        /// <summary>
+        /// Polls the condition until it holds or the time runs out; gives its last answer.
+        /// </summary>
+        public static bool Until(Func<bool> condition, int milliseconds = 10000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > milliseconds) return false;
+                Thread.Sleep(50);
+            }
+            return true;
+        }
+
+        public static string NewFolder()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "t" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(path);
+            return path;
+        }
+    }
+}
