@@ -37,6 +37,7 @@ namespace Meltatra.FileWatcher.Manager
         private Button btnOption;
         private Button btnRefreshService;
         private CheckBox chkAutoStart;
+        private Button btnTest;
         private IContainer components;
 
         public FormMain()
@@ -85,6 +86,7 @@ namespace Meltatra.FileWatcher.Manager
             this.btnOption = new System.Windows.Forms.Button();
             this.btnRefreshService = new System.Windows.Forms.Button();
             this.chkAutoStart = new System.Windows.Forms.CheckBox();
+            this.btnTest = new System.Windows.Forms.Button();
             ((System.ComponentModel.ISupportInitialize)(this.sbpStatus)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.picStatus)).BeginInit();
             this.SuspendLayout();
@@ -188,6 +190,7 @@ namespace Meltatra.FileWatcher.Manager
             this.notify.ContextMenu = this.cmNotify;
             this.notify.Icon = ((System.Drawing.Icon)(resources.GetObject("notify.Icon")));
             this.notify.Text = "Network Server";
+            this.notify.Visible = true;
             this.notify.DoubleClick += new System.EventHandler(this.notify_DoubleClick);
             // 
             // btnStartService
@@ -284,10 +287,20 @@ namespace Meltatra.FileWatcher.Manager
             this.chkAutoStart.Text = "Start Service With Window";
             this.chkAutoStart.CheckedChanged += new System.EventHandler(this.chkAutoStart_CheckedChanged);
             // 
+            // btnTest
+            // 
+            this.btnTest.Location = new System.Drawing.Point(8, 192);
+            this.btnTest.Name = "btnTest";
+            this.btnTest.Size = new System.Drawing.Size(224, 26);
+            this.btnTest.TabIndex = 40;
+            this.btnTest.Text = "&Test";
+            this.btnTest.Click += new System.EventHandler(this.btnTest_Click);
+            // 
             // FormMain
             // 
             this.AutoScaleBaseSize = new System.Drawing.Size(6, 14);
-            this.ClientSize = new System.Drawing.Size(234, 214);
+            this.ClientSize = new System.Drawing.Size(234, 244);
+            this.Controls.Add(this.btnTest);
             this.Controls.Add(this.chkAutoStart);
             this.Controls.Add(this.btnRefreshService);
             this.Controls.Add(this.btnOption);

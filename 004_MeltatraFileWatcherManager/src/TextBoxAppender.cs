@@ -51,10 +51,11 @@ namespace Meltatra.FileWatcher.Manager
                 return;
             }
 
-            // Appends are serialised so the append-then-trim sequence stays whole.
+            // Appends are serialised so the append-then-trim sequence stays whole. With
+            // AppendToTop the newest text goes first, so trimming from the end drops the oldest.
             lock (_SyncRoot)
             {
-                _TextBox.Text += log;
+                _TextBox.Text = AppendToTop ? log + _TextBox.Text : _TextBox.Text + log;
 
                 List<string> lines = _TextBox.Lines.ToList();
 
@@ -73,7 +74,9 @@ namespace Meltatra.FileWatcher.Manager
                     }
                 }
 
-                _TextBox.Lines = lines.ToArray();
+                // Joined as the Lines setter does on Windows; Mono's setter drops a trailing empty
+                // line, which would run the next entry onto the last one.
+                _TextBox.Text = string.Join(Environment.NewLine, lines);
 
                 if (!AppendToTop)
                 {
