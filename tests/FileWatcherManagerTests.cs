@@ -128,7 +128,8 @@ namespace Tests
             watcher.ScanInterval = 50;
             ((ELROTOR.KD.MeasureDataTransfer.MesuareDataTransfer)watcher).BackupPath = Wait.NewFolder();
             ((ELROTOR.KD.MeasureDataTransfer.MesuareDataTransfer)watcher).TerminalID = "UI" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            ((ELROTOR.KD.MeasureDataTransfer.MesuareDataTransfer)watcher).DBServer = "127.0.0.1,1";
+            ((ELROTOR.KD.MeasureDataTransfer.MesuareDataTransfer)watcher).DBServer = StandIn.Server();
+            ((ELROTOR.KD.MeasureDataTransfer.MesuareDataTransfer)watcher).DBPasssword = StandIn.Password;
             FileWatcherManager.Save(watcher);
 
             using (FormTest form = new FormTest())

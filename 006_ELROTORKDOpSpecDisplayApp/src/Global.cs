@@ -44,10 +44,9 @@ namespace ELROTOR.KD.OpSpecDisplayApp
         {
             // The timestamp string is sliced by position: characters 0-3 give the year, 5-6 the
             // month and 0-9 the date, e.g. "2024-03-15 08:30:00" gives
-            // Logs\folder\2024\03\2024-03-15.txt.
+            // Logs\folder\2024\03\2024-03-15.txt (with the platform's separator).
             string log = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-            string filePath = Path.Combine(Application.StartupPath,
-                string.Format("Logs\\{0}\\{1}\\{2}\\", folder, log.Substring(0, 4), log.Substring(5, 2)));
+            string filePath = Path.Combine(Application.StartupPath, "Logs", folder, log.Substring(0, 4), log.Substring(5, 2));
 
             string fullPath = Path.Combine(filePath, string.Format("{0}.txt", log.Substring(0, 10)));
 

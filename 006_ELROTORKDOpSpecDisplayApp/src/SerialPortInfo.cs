@@ -34,9 +34,9 @@ namespace ELROTOR.KD.OpSpecDisplayApp
 
         public SerialPortInfo()
         {
-            BaudRate   = BaudRates.CBR_9600;
+            BaudRate   = BaudRates.br9600;
             ParityBit  = Parity.None;
-            DataBit    = DataBits.EightBits;
+            DataBit    = DataBits.db8BITS;
             StopBit    = StopBits.One;
             PackPrefix = 2;
             PackSuffix = 3;

@@ -1,0 +1,85 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Windows.Forms;
+using ELROTOR.KD.OpSpecDisplayApp;
+using Meltatra.Windows.Controls;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("OpSpec")]
+    public class OpSpecSettingTests
+    {
+        [Fact]
+        public void SettingsAreSavedAndLoadedAgain_AndDefaultWithoutAFile()
+        {
+            Config config = OpSpec.Reset();
+            Config.Reload();
+            Assert.True(Config.SingleTone.Interval > 0);
+            Assert.Equal("0", Config.SingleTone.MonitorID);
+            Assert.Equal("", Config.SingleTone.SQLServer.IPAddress);
+
+            config = OpSpec.Reset();
+            config.Line.Name = "Rotor Line 1";
+            config.Interval = 1234;
+            config.SerialPort.PortName = "/tmp/ttyApp";
+            config.SerialPort.BaudRate = Meltatra.SerialPortManager.BaudRates.br19200;
+            config.Save();
+            Config.Reload();
+
+            Assert.NotSame(config, Config.SingleTone);
+            Assert.Equal(StandIn.Server(), Config.SingleTone.SQLServer.IPAddress);
+            Assert.Equal(StandIn.Password, Config.SingleTone.SQLServer.Password);
+            Assert.Contains("Password=" + StandIn.Password, Config.SingleTone.SQLServer.ConnectionString);
+            Assert.Equal("Rotor Line 1", Config.SingleTone.Line.Name);
+            Assert.Equal("T0101", Config.SingleTone.Terminal.TerminalID);
+            Assert.Equal(1234, Config.SingleTone.Interval);
+            Assert.Equal("/tmp/ttyApp", Config.SingleTone.SerialPort.PortName);
+            Assert.Equal(Meltatra.SerialPortManager.BaudRates.br19200, Config.SingleTone.SerialPort.BaudRate);
+        }
+
+        [Theory]
+        [InlineData("2.0")]
+        [InlineData("1.3")]
+        public void TheDialogsLineAndTerminalChoiceReachesConfig_AndCancelDropsIt(string frameworkVersion)
+        {
+            OpSpec.Reset(frameworkVersion).Save();
+            OpSpec.Connect();
+
+            using (FormSetting form = new FormSetting())
+            {
+                form.Show();
+                Assert.Equal("Sample Motor Co.", Ui.Get<Label>(form, "lblCompany").Text);
+                Assert.Equal("Rotor Assembly", Ui.Get<Label>(form, "lblWorkCenter").Text);
+                ComboBox lines = Ui.Get<ComboBox>(form, "cboLine");
+                Assert.Equal(2, lines.Items.Count);
+                Assert.Equal("L01", lines.SelectedValue);
+
+                lines.SelectedIndex = 1;
+                PagingGrid terminals = Ui.Get<PagingGrid>(form, "pgTerminal");
+                Assert.Equal("T0201", terminals.Rows[0].Cells["TerminalID"].Value);
+                terminals.Rows[0].Selected = true;
+
+                Assert.Equal("L02", Config.SingleTone.Line.Code);
+                Assert.Equal("Rotor Line 2", Config.SingleTone.Line.Name);
+                Assert.Equal("T0201", Config.SingleTone.Terminal.TerminalID);
+                Ui.Get<Button>(form, "btnOk").PerformClick();
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+                form.Close();
+            }
+            Assert.Equal("T0201", Config.SingleTone.Terminal.TerminalID);
+
+            using (FormSetting form = new FormSetting())
+            {
+                form.Show();
+                Ui.Get<ComboBox>(form, "cboLine").SelectedIndex = 1;
+                Ui.Get<PagingGrid>(form, "pgTerminal").Rows[0].Selected = true;
+                Ui.Get<Button>(form, "btnCancel").PerformClick();
+                form.Close();
+            }
+            Assert.Equal("L01", Config.SingleTone.Line.Code);
+            Assert.Equal("T0101", Config.SingleTone.Terminal.TerminalID);
+        }
+    }
+}
