@@ -6,8 +6,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The display program keeps its settings and connection in statics, so its tests run one at
-    /// a time, each from settings that reach the SQL Server stand-in.
+    /// The display program keeps its settings and connection in statics, and SerialManager its
+    /// ports and listeners, so these tests run one at a time, each from settings that reach the
+    /// SQL Server stand-in.
     /// </summary>
     [CollectionDefinition("OpSpec", DisableParallelization = true)]
     public class OpSpecCollection
