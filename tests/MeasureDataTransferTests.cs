@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using ELROTOR.KD.MeasureDataTransfer;
 using Xunit;
@@ -73,7 +75,10 @@ namespace Tests
         [Fact]
         public void AfterTheServerComesBack_ThePlugInReconnectsAndSendsWhatWasQueued()
         {
-            int port = StandIn.Port + 7;
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
             string database = Path.Combine(Wait.NewFolder(), "data.db");
             string terminal = "F" + Guid.NewGuid().ToString("N").Substring(0, 8);
             Process server = StandIn.Start(port, database);
