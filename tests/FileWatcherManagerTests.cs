@@ -136,7 +136,7 @@ namespace Tests
             {
                 form.Show();
                 Ui.Get<Button>(form, "btnStart").PerformClick();
-                File.WriteAllText(Path.Combine(watch, "shown.csv"), "1,2\n");
+                Wait.Drop(watch, "shown.csv", "1,2");
                 TextBox log = Ui.Get<TextBox>(form, "txtLog");
 
                 Assert.True(Ui.Pump(() => log.Text.Contains("File scanned : shown.csv")), log.Text);

@@ -50,7 +50,7 @@ namespace Tests
             {
                 for (int round = 1; round <= 4; round++)
                 {
-                    File.WriteAllLines(Path.Combine(watch, "m.csv"), new[] { "line1", "line2" });
+                    Wait.Drop(watch, "m.csv", "line1", "line2");
                     Assert.True(Wait.Until(() => !File.Exists(Path.Combine(watch, "m.csv"))));
                     Assert.True(File.Exists(backedUp));
                     // The fourth time in a row the name comes (its third repeat), it is moved only.

@@ -36,7 +36,7 @@ namespace Tests
             watcher.Start();
             try
             {
-                File.WriteAllLines(Path.Combine(watcher.WatchPath, "m1.csv"), new[] { "10.1,20.2", "10.3,20.4", "10.5,20.6" });
+                Wait.Drop(watcher.WatchPath, "m1.csv", "10.1,20.2", "10.3,20.4", "10.5,20.6");
 
                 Assert.True(Wait.Until(() => Sent(terminal).Split('\n').Length == 3, 20000), Sent(terminal));
                 Assert.Equal("m1.csv|10.1,20.2\nm1.csv|10.3,20.4\nm1.csv|10.5,20.6", Sent(terminal));
@@ -61,7 +61,7 @@ namespace Tests
             watcher.Start();
             try
             {
-                File.WriteAllLines(Path.Combine(watcher.WatchPath, "m2.csv"), new[] { "first", "", "last" });
+                Wait.Drop(watcher.WatchPath, "m2.csv", "first", "", "last");
 
                 Assert.True(Wait.Until(() => Sent(terminal).EndsWith("last"), 20000), Sent(terminal));
                 Assert.Equal("m2.csv|first\nm2.csv|last", Sent(terminal));
@@ -87,12 +87,12 @@ namespace Tests
             watcher.Start();
             try
             {
-                File.WriteAllLines(Path.Combine(watcher.WatchPath, "before.csv"), new[] { "before" });
+                Wait.Drop(watcher.WatchPath, "before.csv", "before");
                 Assert.True(Wait.Until(() => Sent(terminal, database) == "before.csv|before", 20000));
 
                 server.Kill();
                 server.WaitForExit();
-                File.WriteAllLines(Path.Combine(watcher.WatchPath, "during.csv"), new[] { "during1", "during2" });
+                Wait.Drop(watcher.WatchPath, "during.csv", "during1", "during2");
                 Assert.True(Wait.Until(() => !File.Exists(Path.Combine(watcher.WatchPath, "during.csv"))));
                 Thread.Sleep(2000);
                 Assert.Equal("before.csv|before", Sent(terminal, database));

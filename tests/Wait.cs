@@ -21,6 +21,16 @@ namespace Tests
             return true;
         }
 
+        /// <summary>
+        /// Puts a whole file into a watched folder at once, so no scan sees it half written.
+        /// </summary>
+        public static void Drop(string folder, string name, params string[] lines)
+        {
+            string temp = Path.GetTempFileName();
+            File.WriteAllLines(temp, lines);
+            File.Move(temp, Path.Combine(folder, name));
+        }
+
         public static string NewFolder()
         {
             string path = Path.Combine(Path.GetTempPath(), "t" + Guid.NewGuid().ToString("N"));
