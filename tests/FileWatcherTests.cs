@@ -62,6 +62,7 @@ namespace Tests
             finally
             {
                 watcher.Stop();
+                File.Delete(Path.Combine(Application.StartupPath, terminal + ".dat"));
             }
         }
     }

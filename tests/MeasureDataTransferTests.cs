@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Windows.Forms;
 using ELROTOR.KD.MeasureDataTransfer;
 using Xunit;
 
@@ -49,6 +50,7 @@ namespace Tests
             finally
             {
                 watcher.Stop();
+                File.Delete(Path.Combine(Application.StartupPath, terminal + ".dat"));
             }
         }
 
@@ -69,6 +71,7 @@ namespace Tests
             finally
             {
                 watcher.Stop();
+                File.Delete(Path.Combine(Application.StartupPath, terminal + ".dat"));
             }
         }
 
@@ -104,6 +107,7 @@ namespace Tests
             finally
             {
                 watcher.Stop();
+                File.Delete(Path.Combine(Application.StartupPath, terminal + ".dat"));
                 server.Kill();
             }
         }

@@ -55,6 +55,8 @@ namespace Tests
             }
             Assert.False(File.Exists(log));
             Assert.False(File.Exists(bak));
+            File.Delete(info);
+            File.Delete(Path.Combine(folder, "ELROTOR.KD.OpSpecDisplayApp.Updater.exe"));
         }
     }
 }
