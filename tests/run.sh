@@ -4,7 +4,7 @@ cd "$(dirname "$0")/.." || exit 1
 dotnet build Meltatra.slnx -nologo -v q || { echo "0 passed, 1 failed"; exit 1; }
 # The serial device stand-in's shim (stubs/serial/start.sh builds it) lets RTS/DTR be set on a pty.
 [ -f stubs/serial/libptyshim.so ] && export LD_PRELOAD="$PWD/stubs/serial/libptyshim.so"
-out=$(xvfb-run -a -s "-screen 0 1920x1080x24" dotnet test tests/Tests.csproj --no-build -nologo 2>&1)
+out=$(timeout 900 xvfb-run -a -s "-screen 0 1920x1080x24" dotnet test tests/Tests.csproj --no-build -nologo 2>&1)
 rc=$?
 echo "$out"
 summary=$(echo "$out" | grep -E "(Passed|Failed)! +- " | tail -1)
