@@ -120,16 +120,10 @@ namespace Tests
         [Fact]
         public void TheTestWindowRunsTheSavedWatcherAndShowsItsLog()
         {
-            string watch = Wait.NewFolder();
             Directory.CreateDirectory(FileWatcherManager.WatcherPath);
             File.Copy(Path.Combine(FileWatcherManager.StartupPath, "ELROTOR.KD.MeasureDataTransfer.dll"), Path.Combine(FileWatcherManager.WatcherPath, "ELROTOR.KD.MeasureDataTransfer.dll"), true);
-            FileWatcherBase watcher = (FileWatcherBase)Activator.CreateInstance(typeof(ELROTOR.KD.MeasureDataTransfer.MesuareDataTransfer));
-            watcher.WatchPath = watch;
-            watcher.ScanInterval = 50;
-            ((ELROTOR.KD.MeasureDataTransfer.MesuareDataTransfer)watcher).BackupPath = Wait.NewFolder();
-            ((ELROTOR.KD.MeasureDataTransfer.MesuareDataTransfer)watcher).TerminalID = "UI" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            ((ELROTOR.KD.MeasureDataTransfer.MesuareDataTransfer)watcher).DBServer = StandIn.Server();
-            ((ELROTOR.KD.MeasureDataTransfer.MesuareDataTransfer)watcher).DBPasssword = StandIn.Password;
+            FileWatcherBase watcher = MeasureDataTransferTests.NewWatcher("UI" + Guid.NewGuid().ToString("N").Substring(0, 6));
+            string watch = watcher.WatchPath;
             FileWatcherManager.Save(watcher);
 
             using (FormTest form = new FormTest())

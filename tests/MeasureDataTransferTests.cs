@@ -12,7 +12,7 @@ namespace Tests
 {
     public class MeasureDataTransferTests
     {
-        private static MesuareDataTransfer NewWatcher(string terminal, int port = 0)
+        internal static MesuareDataTransfer NewWatcher(string terminal, int port = 0)
         {
             return new MesuareDataTransfer
             {
