@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -87,7 +88,21 @@ namespace Tests
             Process server = StandIn.Start(port, database);
             MesuareDataTransfer watcher = NewWatcher(terminal, port);
 
+            // The test host swallows a timer thread's exception, which would end the program, so
+            // the queue timer's calls are made here as well, where an exception is seen.
+            string thrown = "";
+            bool ticking = true;
+            Thread[] ticks = Enumerable.Range(0, 4).Select(i => new Thread(() =>
+            {
+                for (; ticking; Thread.Sleep(1))
+                {
+                    try { Ui.Call(watcher, "QueueCall", (object)null); }
+                    catch (Exception ex) { thrown += ex; }
+                }
+            })).ToArray();
+
             watcher.Start();
+            Array.ForEach(ticks, tick => tick.Start());
             try
             {
                 Wait.Drop(watcher.WatchPath, "before.csv", "before");
@@ -103,9 +118,12 @@ namespace Tests
                 server = StandIn.Start(port, database);
                 Assert.True(Wait.Until(() => Sent(terminal, database).Split('\n').Length == 3, 40000), Sent(terminal, database));
                 Assert.Equal("before.csv|before\nduring.csv|during1\nduring.csv|during2", Sent(terminal, database));
+                Assert.Equal("", thrown);
             }
             finally
             {
+                ticking = false;
+                Array.ForEach(ticks, tick => tick.Join());
                 watcher.Stop();
                 File.Delete(Path.Combine(Application.StartupPath, terminal + ".dat"));
                 server.Kill();

@@ -70,9 +70,9 @@ namespace ELROTOR.KD.MeasureDataTransfer
                     {
                         Logger.Debug("Database Opened");
 
-                        // Runs inside the StateChange handler on every open, so each reconnect
-                        // resyncs the local clock from the server before any queue work sees
-                        // IsConnected true.
+                        // Runs inside the StateChange handler on every open, under Open's lock,
+                        // so each reconnect resyncs the local clock from the server before
+                        // DoProcessTerminalData, which waits on that lock, sends a line.
                         using (SqlCommand cmd = new SqlCommand("MES.usp_SmartApp_GetDateTime", _Connection))
                         using (SqlDataAdapter adapter = new SqlDataAdapter(cmd))
                         {
@@ -203,6 +203,7 @@ namespace ELROTOR.KD.MeasureDataTransfer
         /// </summary>
         public void DoProcessTerminalData(string systemCode, string terminalID, string data, string fileName, DateTime now)
         {
+            lock (_SyncObject)
             using (SqlCommand cmd = new SqlCommand("MES.usp_SmartApp_DoMakeMeasureData", _Connection))
             using (SqlTransaction tran = _Connection.BeginTransaction())
             {

@@ -202,12 +202,13 @@ namespace ELROTOR.KD.MeasureDataTransfer
                 }
 
                 // Shares the lock with enqueueing in OnFileScanned so the file queue is never
-                // touched by both threads at once.
+                // touched by both threads at once. The connection is tested again under the lock,
+                // since a send that failed while this tick waited may have closed it.
                 lock (_lockObject)
                 {
                     try
                     {
-                        if (_FileQueue.Count > 0)
+                        if (_DataManager.IsConnected && _FileQueue.Count > 0)
                         {
                             QueueItemInfo itemInfo = (QueueItemInfo)_FileQueue.Peek();
                             _Log.Debug(string.Format("Call DoProcessTerminalData :\t{0}", itemInfo.Packet));

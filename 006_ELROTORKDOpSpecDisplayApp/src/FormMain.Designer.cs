@@ -105,6 +105,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
             this.pnlBackImage1.Controls.Add(this.pbImage1);
             this.pnlBackImage1.Controls.Add(this.lblText1);
             this.pnlBackImage1.Location = new System.Drawing.Point(3, 3);
+            this.pnlBackImage1.Margin = new System.Windows.Forms.Padding(0);
             this.pnlBackImage1.Name = "pnlBackImage1";
             this.pnlBackImage1.Size = new System.Drawing.Size(950, 440);
             this.pnlBackImage1.TabIndex = 0;
@@ -135,6 +136,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
             this.pnlBackImage2.Controls.Add(this.pbImage2);
             this.pnlBackImage2.Controls.Add(this.lblText2);
             this.pnlBackImage2.Location = new System.Drawing.Point(3, 449);
+            this.pnlBackImage2.Margin = new System.Windows.Forms.Padding(0);
             this.pnlBackImage2.Name = "pnlBackImage2";
             this.pnlBackImage2.Size = new System.Drawing.Size(950, 440);
             this.pnlBackImage2.TabIndex = 1;
@@ -165,6 +167,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
             this.pnlBackImage3.Controls.Add(this.pbImage3);
             this.pnlBackImage3.Controls.Add(this.lblText3);
             this.pnlBackImage3.Location = new System.Drawing.Point(3, 895);
+            this.pnlBackImage3.Margin = new System.Windows.Forms.Padding(0);
             this.pnlBackImage3.Name = "pnlBackImage3";
             this.pnlBackImage3.Size = new System.Drawing.Size(950, 440);
             this.pnlBackImage3.TabIndex = 2;
@@ -195,6 +198,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
             this.pnlBackImage4.Controls.Add(this.pbImage4);
             this.pnlBackImage4.Controls.Add(this.lblText4);
             this.pnlBackImage4.Location = new System.Drawing.Point(3, 1341);
+            this.pnlBackImage4.Margin = new System.Windows.Forms.Padding(0);
             this.pnlBackImage4.Name = "pnlBackImage4";
             this.pnlBackImage4.Size = new System.Drawing.Size(950, 440);
             this.pnlBackImage4.TabIndex = 3;
