@@ -16,11 +16,6 @@ namespace Tests
             return Enumerable.Range(1, 4).Select(i => Ui.Get<Label>(form, "lblText" + i).Text).ToArray();
         }
 
-        private static int Images(FormMain form)
-        {
-            return Enumerable.Range(1, 4).Count(i => Ui.Get<PictureBox>(form, "pbImage" + i).Image != null);
-        }
-
         /// <summary>The bounds of the slots that show an image, each checked to lie inside the image area.</summary>
         private static Rectangle[] Slots(FormMain form)
         {
@@ -60,7 +55,7 @@ namespace Tests
 
                 Ui.Call(form, "timer_Tick", null, EventArgs.Empty);
                 Assert.Equal(new[] { "E12 Torque nut", "", "", "" }, Captions(form));
-                Assert.Equal(1, Images(form));
+                Assert.Single(Slots(form));
 
                 Ui.Call(form, "timer_Tick", null, EventArgs.Empty);
                 Assert.Equal(new[] { "E13 Balance 1", "E13 Balance 2", "E13 Balance 3", "E13 Balance 4" }, Captions(form));
@@ -84,12 +79,12 @@ namespace Tests
             {
                 OpSpec.Connect();
                 Ui.Call(form, "timer_Tick", null, EventArgs.Empty);
-                Assert.Equal(1, Images(form));
+                Assert.Single(Slots(form));
 
                 Config.SingleTone.Terminal.TerminalID = "T0102";
                 Ui.Call(form, "timer_Tick", null, EventArgs.Empty);
 
-                Assert.Equal(0, Images(form));
+                Assert.Empty(Slots(form));
                 Assert.Equal(new[] { "", "", "", "" }, Captions(form));
             }
         }
