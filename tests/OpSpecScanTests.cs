@@ -18,7 +18,8 @@ namespace Tests
         {
             Thread arrival = new Thread(() => pty.Arrive(port, Encoding.ASCII.GetBytes(data)));
             arrival.Start();
-            Assert.True(Ui.Pump(() => !arrival.IsAlive));
+            Assert.True(arrival.Join(5000));
+            Application.DoEvents();
         }
 
         [Fact]

@@ -46,6 +46,11 @@ namespace Tests
             _Device.Write(data, 0, data.Length);
             _Device.Flush();
             Wait.Until(() => port.BytesToRead >= data.Length);
+            Raise(port);
+        }
+
+        public static void Raise(SerialPort port)
+        {
             object args = Activator.CreateInstance(typeof(SerialDataReceivedEventArgs), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { SerialData.Chars }, null);
             typeof(SerialPort).GetMethod("OnDataReceived", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(SerialDataReceivedEventArgs) }, null).Invoke(port, new[] { args });
         }

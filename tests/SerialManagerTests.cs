@@ -92,11 +92,12 @@ namespace Tests
                 SerialPort port = SerialManager.GetSerialPort(first.Port);
                 try
                 {
+                    // The arrival thread does not wait for the UI thread, which may be busy closing
+                    // the port.
                     Thread arrival = new Thread(() => first.Arrive(port, Encoding.ASCII.GetBytes("A1")));
                     arrival.Start();
-                    Assert.True(Ui.Pump(() => !arrival.IsAlive));
-
-                    Assert.Equal("A1", onFirst.Received);
+                    Assert.True(arrival.Join(5000));
+                    Assert.True(Ui.Pump(() => onFirst.Received == "A1"));
                     Assert.True(onFirst.Invoked);
                     Assert.Equal(Thread.CurrentThread.ManagedThreadId, onFirst.ThreadId);
                     Assert.Equal("A1", direct.Received);
@@ -110,8 +111,13 @@ namespace Tests
                     SerialManager.StopListen(direct);
                     first.Arrive(port, Encoding.ASCII.GetBytes("B2"));
 
-                    Assert.Equal("B2", paused.Received);
+                    Assert.True(Ui.Pump(() => paused.Received == "B2"));
                     Assert.Equal("A1", onFirst.Received);
+
+                    // A port closed by another thread while the manager still lists it: the
+                    // arrival is dropped, not thrown on the event thread.
+                    port.Close();
+                    Pty.Raise(port);
                 }
                 finally
                 {

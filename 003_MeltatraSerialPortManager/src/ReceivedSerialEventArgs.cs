@@ -54,7 +54,7 @@ namespace Meltatra.SerialPortManager
         }
                       
         /// <summary>
-        /// True when the manager delivered this through Control.Invoke, so the handler is running
+        /// True when the manager delivered this through Control.BeginInvoke, so the handler is running
         /// on the control's UI thread.
         /// </summary>
         public bool Invoked

@@ -144,12 +144,6 @@ namespace Meltatra.SerialPortManager
 
 
 
-            // Reads whatever is buffered right now, so one message can arrive split over several
-            // calls.
-            byte[] buffer = new byte[info.SerialPort.BytesToRead];
-            int count = info.SerialPort.Read(buffer, 0, buffer.Length);
-            
-
 
 
             
@@ -157,6 +151,11 @@ namespace Meltatra.SerialPortManager
 
             try
             {
+
+                // Reads whatever is buffered right now, so one message can arrive split over
+                // several calls. A port closed meanwhile throws here and the data is dropped.
+                byte[] buffer = new byte[info.SerialPort.BytesToRead];
+                int count = info.SerialPort.Read(buffer, 0, buffer.Length);
 
                 // Matching listeners are copied out under the lock so callbacks run without
                 // holding it; a listener may then call StopListen or StartListen without deadlock.
@@ -195,13 +194,13 @@ namespace Meltatra.SerialPortManager
 
                         if (control != null && !li.IgnoreInvoke)
                         {
-                            // Disposed controls are skipped; Invoke would throw on them.
+                            // Disposed controls are skipped; BeginInvoke would throw on them.
                             if (!control.IsDisposed)
                             {
 
-                                // Invoke blocks this thread until the UI thread has run the
-                                // handler. All listeners share the same buffer array.
-                                control.Invoke(_InvokeOnReceivedSerial, li.Listener, new ReceivedSerialEventArgs(info, buffer, count, true));
+                                // BeginInvoke does not wait for the UI thread, which may itself
+                                // be closing this port. All listeners share the same buffer array.
+                                control.BeginInvoke(_InvokeOnReceivedSerial, li.Listener, new ReceivedSerialEventArgs(info, buffer, count, true));
                             }
 
                             
@@ -231,9 +230,16 @@ namespace Meltatra.SerialPortManager
         }
 
 
+        /// <summary>
+        /// Runs on the UI thread; a failing handler is ignored there too.
+        /// </summary>
         private static void InvokeOnReceivedSerial(ISerialPortListener listener, ReceivedSerialEventArgs e)
         {
-            listener.OnReceivedSerial(e);
+            try
+            {
+                listener.OnReceivedSerial(e);
+            }
+            catch { }
         }
 
 
