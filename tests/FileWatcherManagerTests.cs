@@ -94,17 +94,20 @@ namespace Tests
         }
 
         [Fact]
-        public void TheSelectDialogListsThePlugIns_AndSkipsAbstractTypes()
+        public void TheSelectDialogListsThePlugIns_AndSkipsAbstractTypesAndFilesThatAreNoAssembly()
         {
             Directory.CreateDirectory(FileWatcherManager.WatcherPath);
             foreach (string name in new[] { "ELROTOR.KD.MeasureDataTransfer.dll", "Tests.dll" })
             {
                 File.Copy(Path.Combine(FileWatcherManager.StartupPath, name), Path.Combine(FileWatcherManager.WatcherPath, name), true);
             }
+            string native = Path.Combine(FileWatcherManager.WatcherPath, "A.Native.dll");
+            File.WriteAllText(native, "not an assembly");
 
             using (FileWatcherSelectDialog dialog = new FileWatcherSelectDialog())
             {
-                Ui.Call(dialog, "OnLoad", EventArgs.Empty);
+                Assert.Equal(new[] { "Except on Load Service" }, Ui.Dismissing(() => Ui.Call(dialog, "OnLoad", EventArgs.Empty)));
+                File.Delete(native);
                 ListView list = Ui.Get<ListView>(dialog, "lvWatchers");
                 string[] rows = list.Items.Cast<ListViewItem>().Select(i => i.Text + "|" + i.SubItems[1].Text).OrderBy(r => r).ToArray();
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -32,6 +34,28 @@ namespace Tests
                 }
             }
             throw new MissingMethodException(owner.GetType().Name, name);
+        }
+
+        /// <summary>
+        /// Runs the action, closing each message box it shows; gives their captions.
+        /// </summary>
+        public static List<string> Dismissing(Action action)
+        {
+            List<string> shown = new List<string>();
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+                    {
+                        shown.Add(box.Text);
+                        box.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return shown;
         }
 
         /// <summary>

@@ -50,50 +50,59 @@ namespace Meltatra.FileWatcher.Manager
 
             foreach (var file in files)
             {
-                var assembly = AssemblyLoader.LoadAssembly(file);
-
-                if (assembly.IsDefined(typeof(AssemblyFileWatcherAttribute)))
+                // A file that is not a loadable assembly, or whose types cannot be read, is
+                // reported and skipped, so the remaining plug-ins still list.
+                try
                 {
-                    foreach (var type in assembly.GetTypes())
+                    var assembly = AssemblyLoader.LoadAssembly(file);
+
+                    if (assembly.IsDefined(typeof(AssemblyFileWatcherAttribute)))
                     {
-                        // Abstract types and types that do not derive from FileWatcherBase are
-                        // skipped, since they cannot serve as watchers.
-                        if (type.IsSubclassOf(typeof(FileWatcherBase)) == false || type.IsAbstract == true)
+                        foreach (var type in assembly.GetTypes())
                         {
-                            continue;
-                        }
-
-                        // A type that fails to construct is reported and skipped, so one bad
-                        // plug-in does not stop the rest from listing.
-                        try
-                        {
-                            var watcher = Activator.CreateInstance(type) as FileWatcherBase;
-
-                            var attribute = type.GetCustomAttribute<FileWatcherAttribute>();
-
-                            // Without a FileWatcherAttribute, the type name is used as both the
-                            // name and the description.
-                            var name = type.Name;
-                            var description = type.Name;
-
-                            if (attribute != null)
+                            // Abstract types and types that do not derive from FileWatcherBase are
+                            // skipped, since they cannot serve as watchers.
+                            if (type.IsSubclassOf(typeof(FileWatcherBase)) == false || type.IsAbstract == true)
                             {
-                                name = attribute.Name;
-                                description = attribute.Description;
+                                continue;
                             }
 
-                            var viewItem = this.lvWatchers.Items.Add(name);
-                            viewItem.SubItems.Add(description);
+                            // A type that fails to construct is reported and skipped, so one bad
+                            // plug-in does not stop the rest from listing.
+                            try
+                            {
+                                var watcher = Activator.CreateInstance(type) as FileWatcherBase;
 
-                            // The constructed instance rides on the item's Tag. OnSelect reads it
-                            // back from there.
-                            viewItem.Tag = watcher;
-                        }
-                        catch (Exception ex)
-                        {
-                            MessageBoxEx.ShowError(this, ex.Message, "Except on Load Service");
+                                var attribute = type.GetCustomAttribute<FileWatcherAttribute>();
+
+                                // Without a FileWatcherAttribute, the type name is used as both the
+                                // name and the description.
+                                var name = type.Name;
+                                var description = type.Name;
+
+                                if (attribute != null)
+                                {
+                                    name = attribute.Name;
+                                    description = attribute.Description;
+                                }
+
+                                var viewItem = this.lvWatchers.Items.Add(name);
+                                viewItem.SubItems.Add(description);
+
+                                // The constructed instance rides on the item's Tag. OnSelect reads it
+                                // back from there.
+                                viewItem.Tag = watcher;
+                            }
+                            catch (Exception ex)
+                            {
+                                MessageBoxEx.ShowError(this, ex.Message, "Except on Load Service");
+                            }
                         }
                     }
+                }
+                catch (Exception ex)
+                {
+                    MessageBoxEx.ShowError(this, ex.Message, "Except on Load Service");
                 }
             }
         }

@@ -398,6 +398,7 @@ namespace Meltatra.FileWatcher.Manager
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message);
+				_bInit = false;
 				sbpStatus.Text = "Service is inactive";
 				picStatus.Image = ImageResourcecs.DisableStatus;
 			}
@@ -486,10 +487,14 @@ namespace Meltatra.FileWatcher.Manager
 		{
 			FormSetting frm = new FormSetting();
 			frm.ShowDialog(this);
+			frm.Dispose();
 		}
 
 		private void btnRefreshService_Click(object sender, EventArgs e)
 		{
+			// The controller keeps the status it last read; a change made outside this window
+			// shows only after Refresh.
+			sm.Refresh();
 			InitControls();
 		}
 
@@ -498,21 +503,31 @@ namespace Meltatra.FileWatcher.Manager
 			// Changes made by InitControls are ignored, so only user clicks write the registry.
 			if (_bInit) return;
 
-			Microsoft.Win32.RegistryKey theKey, theSubKey;
-			theKey = Microsoft.Win32.Registry.LocalMachine;
-			theSubKey = theKey.CreateSubKey("SYSTEM\\CurrentControlSet\\Services\\FileWatcher");
-
-			if (theSubKey != null)
+			// Writing HKLM needs administrator rights; a refused write is reported and the box
+			// shows the stored value again.
+			try
 			{
-				// Checked writes 2 (automatic). Unchecked writes 3 (manual), so the service still
-				// exists but does not start with Windows.
-				theSubKey.SetValue("Start", this.chkAutoStart.Checked ? 2 : 3);
-				theSubKey.Close();
+				Microsoft.Win32.RegistryKey theKey, theSubKey;
+				theKey = Microsoft.Win32.Registry.LocalMachine;
+				theSubKey = theKey.CreateSubKey("SYSTEM\\CurrentControlSet\\Services\\FileWatcher");
+
+				if (theSubKey != null)
+				{
+					// Checked writes 2 (automatic). Unchecked writes 3 (manual), so the service still
+					// exists but does not start with Windows.
+					theSubKey.SetValue("Start", this.chkAutoStart.Checked ? 2 : 3);
+					theSubKey.Close();
+				}
+
+				if (theKey != null)
+				{
+					theKey.Close();
+				}
 			}
-
-			if (theKey != null)
+			catch (Exception ex)
 			{
-				theKey.Close();
+				Meltatra.Windows.Forms.MessageBoxEx.ShowError(this, ex.Message, "Except on Auto Start");
+				InitControls();
 			}
 		}//private void chkAutoStart_CheckedChanged(object sender, System.EventArgs e)
 

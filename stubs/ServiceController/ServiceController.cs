@@ -8,12 +8,27 @@ namespace System.ServiceProcess
     /// framework's ServiceController throws NotImplementedException under Mono). A service's state
     /// is kept in the file &lt;ServiceName&gt;.service beside the program, so it lasts across runs;
     /// Start makes it Running and Stop makes it Stopped. A service never started is Stopped.
+    /// Status is read once and kept until Refresh or WaitForStatus, as the real controller does.
     /// </summary>
     public class ServiceController : Component
     {
+        private ServiceControllerStatus? _Status;
+
         public string ServiceName { get; set; }
 
         public ServiceControllerStatus Status
+        {
+            get
+            {
+                if (_Status == null)
+                {
+                    _Status = StoredStatus;
+                }
+                return _Status.Value;
+            }
+        }
+
+        private ServiceControllerStatus StoredStatus
         {
             get
             {
@@ -29,26 +44,32 @@ namespace System.ServiceProcess
             get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ServiceName + ".service"); }
         }
 
+        public void Refresh()
+        {
+            _Status = null;
+        }
+
         public void Start()
         {
-            if (Status != ServiceControllerStatus.Stopped)
+            if (StoredStatus != ServiceControllerStatus.Stopped)
             {
-                throw new InvalidOperationException(string.Format("Cannot start service {0}: it is {1}.", ServiceName, Status));
+                throw new InvalidOperationException(string.Format("Cannot start service {0}: it is {1}.", ServiceName, StoredStatus));
             }
             File.WriteAllText(StatePath, ServiceControllerStatus.Running.ToString());
         }
 
         public void Stop()
         {
-            if (Status != ServiceControllerStatus.Running)
+            if (StoredStatus != ServiceControllerStatus.Running)
             {
-                throw new InvalidOperationException(string.Format("Cannot stop service {0}: it is {1}.", ServiceName, Status));
+                throw new InvalidOperationException(string.Format("Cannot stop service {0}: it is {1}.", ServiceName, StoredStatus));
             }
             File.WriteAllText(StatePath, ServiceControllerStatus.Stopped.ToString());
         }
 
         public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout)
         {
+            Refresh();
             if (Status != desiredStatus)
             {
                 throw new TimeoutException(string.Format("Service {0} did not reach {1}.", ServiceName, desiredStatus));
