@@ -74,6 +74,34 @@ namespace Tests
                 watcher.Stop();
                 File.Delete(Path.Combine(Application.StartupPath, terminal + ".dat"));
             }
+
+            // A queue tick that was already on its way when the watcher stopped.
+            Ui.Call(watcher, "QueueCall", (object)null);
+        }
+
+        [Fact]
+        public void AFileThatCannotBeBackedUpIsSentOnce_AndStaysWhereItWas()
+        {
+            string terminal = "G" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            MesuareDataTransfer watcher = NewWatcher(terminal);
+            watcher.BackupPath = Path.Combine(watcher.BackupPath, "not-a-folder");
+            File.WriteAllText(watcher.BackupPath, "");
+
+            watcher.Start();
+            try
+            {
+                Wait.Drop(watcher.WatchPath, "m3.csv", "one", "two");
+
+                Assert.True(Wait.Until(() => Sent(terminal).EndsWith("two"), 20000), Sent(terminal));
+                Thread.Sleep(1000);
+                Assert.Equal("m3.csv|one\nm3.csv|two", Sent(terminal));
+                Assert.True(File.Exists(Path.Combine(watcher.WatchPath, "m3.csv")));
+            }
+            finally
+            {
+                watcher.Stop();
+                File.Delete(Path.Combine(Application.StartupPath, terminal + ".dat"));
+            }
         }
 
         [Fact]

@@ -87,8 +87,11 @@ namespace ELROTOR.KD.MeasureDataTransfer
                             {
                                 // Parses the "Now" column of the first row as returned by the
                                 // procedure; an empty result or unparsable text lands in the catch
-                                // and the clock stays unchanged.
-                                SetLocalTime(DateTime.Parse(dtResult.Rows[0]["Now"].ToString()));
+                                // and the clock stays unchanged, as does a refused SetLocalTime.
+                                if (!SetLocalTime(DateTime.Parse(dtResult.Rows[0]["Now"].ToString())))
+                                {
+                                    throw new Win32Exception(Marshal.GetLastWin32Error());
+                                }
 
                                 Logger.Debug("Set DateTime");
                             }

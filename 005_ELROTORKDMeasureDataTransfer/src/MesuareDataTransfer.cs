@@ -107,6 +107,7 @@ namespace ELROTOR.KD.MeasureDataTransfer
         public int QueueInterval { get; set; } = 10;
 
         private string _LastFileName = "";
+        private string _UnmovedFileName = "";
         public MesuareDataTransfer()
         {
             if (string.IsNullOrEmpty(DBServer))
@@ -176,36 +177,36 @@ namespace ELROTOR.KD.MeasureDataTransfer
         /// </summary>
         private void QueueCall(object state)
         {
-            if (_DataManager.IsConnected)
+            // The whole tick runs under the lock that enqueueing in OnFileScanned and OnStop take,
+            // so the file queue is never touched by two threads at once, and the connection is
+            // not restarted or stopped while another tick sends on it.
+            lock (_lockObject)
             {
-                // After three consecutive non-class-15 SQL errors the connection is torn down and
-                // rebuilt, and this tick sends nothing.
-                if (_DatabaseTryCount >= 3)
+                if (_DataManager != null && _DataManager.IsConnected)
                 {
-                    _DatabaseTryCount = 0;
+                    // After three consecutive non-class-15 SQL errors the connection is torn down and
+                    // rebuilt, and this tick sends nothing.
+                    if (_DatabaseTryCount >= 3)
+                    {
+                        _DatabaseTryCount = 0;
 
-                    _DataManager.Stop();
+                        _DataManager.Stop();
 
-                    Thread.Sleep(3000);
+                        Thread.Sleep(3000);
 
-                    _Log.Info("Database ReStart");
+                        _Log.Info("Database ReStart");
 
-                    int utcOffset = GetUtcOffset();
+                        int utcOffset = GetUtcOffset();
 
-                    _DataManager.Start
-                        (
-                            string.Format("Data Source={0};initial Catalog={1};User ID={2};Password={3}", DBServer, DBName, DBUser, DBPasssword),
-                            utcOffset
-                        );
+                        _DataManager.Start
+                            (
+                                string.Format("Data Source={0};initial Catalog={1};User ID={2};Password={3}", DBServer, DBName, DBUser, DBPasssword),
+                                utcOffset
+                            );
 
-                    return;
-                }
+                        return;
+                    }
 
-                // Shares the lock with enqueueing in OnFileScanned so the file queue is never
-                // touched by both threads at once. The connection is tested again under the lock,
-                // since a send that failed while this tick waited may have closed it.
-                lock (_lockObject)
-                {
                     try
                     {
                         if (_DataManager.IsConnected && _FileQueue.Count > 0)
@@ -233,19 +234,31 @@ namespace ELROTOR.KD.MeasureDataTransfer
                             _DatabaseTryCount++;
                         }
                     }
+                    catch (Exception ex)
+                    {
+                        // Any other error, such as a connection lost during the call, keeps the line
+                        // for the next tick.
+                        _Log.Error("Except on DoProcessTerminalData", ex);
+                    }
                 }
-            }
-            else
-            {
-                _Log.Debug("DataManager was not connected");
+                else
+                {
+                    _Log.Debug("DataManager was not connected");
+                }
             }
         }
 
         protected override void OnStop()
         {
             _QueueTimer.Change(Timeout.Infinite, Timeout.Infinite);
-            _DataManager.Stop();
-            _DataManager = null;
+            _QueueTimer.Dispose();
+
+            // A tick already queued waits for the lock and then finds no data manager.
+            lock (_lockObject)
+            {
+                _DataManager.Stop();
+                _DataManager = null;
+            }
 
             base.OnStop();
         }
@@ -258,6 +271,18 @@ namespace ELROTOR.KD.MeasureDataTransfer
 
                 try
                 {
+                    // The lines of a file whose move to backup failed are queued already, so a
+                    // later scan only tries the move again.
+                    if (_UnmovedFileName == fileName)
+                    {
+                        if (BackupFile(file))
+                        {
+                            _UnmovedFileName = "";
+                        }
+
+                        continue;
+                    }
+
                     // Counts consecutive scans that report the same file name; on the third repeat
                     // the file is moved to backup without queuing its lines again.
                     if(_LastFileName == fileName)
@@ -321,7 +346,10 @@ namespace ELROTOR.KD.MeasureDataTransfer
 
                     // The file is moved even when some lines failed to enqueue, so those lines are
                     // only in the log.
-                    BackupFile(file);
+                    if (!BackupFile(file))
+                    {
+                        _UnmovedFileName = fileName;
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -332,9 +360,10 @@ namespace ELROTOR.KD.MeasureDataTransfer
 
         /// <summary>
         /// Files go to BackupPath\yyyy-MM\yyyy-MM-dd, e.g. a file moved on 5 March 2024 lands in
-        /// 2024-03\2024-03-05; an existing file of the same name is replaced.
+        /// 2024-03\2024-03-05; an existing file of the same name is replaced. Tells whether the
+        /// file was moved.
         /// </summary>
-        private void BackupFile(string file)
+        private bool BackupFile(string file)
         {
             try
             {
@@ -378,10 +407,12 @@ namespace ELROTOR.KD.MeasureDataTransfer
                 }
 
                 File.Move(file, backupFile);
+                return true;
             }
             catch (Exception ex)
             {
                 _Log.Error(string.Format("Except on BackupFile {0} : {1}", file, ex.Message));
+                return false;
             }
         }
     }
