@@ -35,7 +35,7 @@ namespace Tests
                 Assert.Null(Ui.Get<PictureBox>(form, "pbImage2").Image);
                 Assert.StartsWith("The specified blob does not exist.", File.ReadAllText(log));
 
-                // The same file name shown again comes from the cache, with the blob gone.
+                // The same blob shown again comes from the cache, with the blob gone.
                 blob.FetchAttributes();
                 byte[] data = new byte[blob.Properties.Length];
                 blob.DownloadToByteArray(data, 0);
@@ -44,7 +44,7 @@ namespace Tests
                 {
                     Ui.Call(form, "timer_Tick", null, EventArgs.Empty);
                     Assert.Equal(Color.FromArgb(120, 60, 20), ((Bitmap)Ui.Get<PictureBox>(form, "pbImage1").Image).GetPixel(0, 0));
-                    Assert.Equal(new[] { "doc11.png" }, Ui.Get<Dictionary<string, byte[]>>(form, "_ImageDictionary").Keys);
+                    Assert.Equal(new[] { "OpSpec/R20/E21/doc11.png" }, Ui.Get<Dictionary<string, byte[]>>(form, "_ImageDictionary").Keys);
                 }
                 finally
                 {

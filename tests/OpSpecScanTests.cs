@@ -29,7 +29,10 @@ namespace Tests
             File.Delete(log);
             using (Pty pty = new Pty())
             {
-                OpSpec.Reset(terminal: "T0201").SerialPort.PortName = pty.Port;
+                Config config = OpSpec.Reset(terminal: "T0201");
+                config.SerialPort.PortName = pty.Port;
+                // 0 stands for the default interval.
+                config.Interval = 0;
                 using (FormMain form = new FormMain())
                 {
                     IntPtr handle = form.Handle;

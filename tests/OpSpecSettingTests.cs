@@ -1,6 +1,10 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
+using System.Diagnostics;
 using System.IO;
+using System.Net.NetworkInformation;
+using System.Threading;
 using System.Windows.Forms;
 using ELROTOR.KD.OpSpecDisplayApp;
 using Meltatra.Windows.Controls;
@@ -37,6 +41,44 @@ namespace Tests
             Assert.Equal(1234, Config.SingleTone.Interval);
             Assert.Equal("/tmp/ttyApp", Config.SingleTone.SerialPort.PortName);
             Assert.Equal(Meltatra.SerialPortManager.BaudRates.br19200, Config.SingleTone.SerialPort.BaudRate);
+        }
+
+        [Fact]
+        public void CloseLetsTheSharedConnectionGo_AndOpensNoOther()
+        {
+            OpSpec.Reset();
+            OpSpec.Connect();
+            SQLDataManager.Close();
+            SqlConnection.ClearAllPools();
+            Thread.Sleep(1000);
+
+            Assert.False(SQLDataManager.IsOpend);
+            Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(), c => c.RemoteEndPoint.Port == StandIn.Port && c.State == TcpState.Established);
+        }
+
+        [Fact]
+        public void AFailingLoginRetriesWithoutHoldingTheUiThread()
+        {
+            OpSpec.Reset().SQLServer.Password = "wrong";
+            // The start's thread runs its message loop for two seconds, where the retries come
+            // back; each turn of the loop must end soon.
+            long longest = 0;
+            Thread start = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                SQLDataManager.ReConnect();
+                Wait.Until(() =>
+                {
+                    Stopwatch turn = Stopwatch.StartNew();
+                    Application.DoEvents();
+                    longest = Math.Max(longest, turn.ElapsedMilliseconds);
+                    return false;
+                }, 2000);
+            });
+            start.Start();
+
+            Assert.True(start.Join(20000));
+            Assert.True(longest < 1000, longest.ToString());
         }
 
         [Theory]

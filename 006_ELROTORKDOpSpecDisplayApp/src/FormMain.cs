@@ -61,13 +61,13 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                 MessageBox.Show(ex.Message);
             }
 
-            // Runs after ApplyConfig and overrides the value it set. A Windows Forms timer rejects
-            // an interval of 0, so 1000 ms is used instead.
+            // Runs after ApplyConfig and sets the same value, so the interval is right even when
+            // ApplyConfig threw.
             timer.Interval = Config.SingleTone.Interval == 0 ? 1000 : Config.SingleTone.Interval;
 
             // The designer never enables the timer. Polling starts only because the finally block
-            // in timer_Tick sets Enabled, so returning here leaves polling off until the form is
-            // loaded again.
+            // in timer_Tick sets Enabled, so returning here leaves polling off until settings are
+            // applied from the settings dialog.
             if (string.IsNullOrEmpty(Config.SingleTone.SQLServer.IPAddress)
                 || string.IsNullOrEmpty(Config.SingleTone.Line.Code)
                 || string.IsNullOrEmpty(Config.SingleTone.Terminal.TerminalID))
@@ -287,16 +287,15 @@ namespace ELROTOR.KD.OpSpecDisplayApp
 
                     pnlBackImage.Size = new Size(w, l);
 
-                        using (MemoryStream ms = new MemoryStream((byte[])drImage["FileContents"]))
+                        // The stream stays open, since the image reads from it for as long as it lives.
+                        MemoryStream ms = new MemoryStream((byte[])drImage["FileContents"]);
+                        try
                         {
-                            try
-                            {
-                                pbImage.Image = Image.FromStream(ms);
-                            }
-                            catch (Exception ex)
-                            {
-                                Global.WriteLogFile("Error", ex.Message);
-                            }
+                            pbImage.Image = Image.FromStream(ms);
+                        }
+                        catch (Exception ex)
+                        {
+                            Global.WriteLogFile("Error", ex.Message);
                         }
                     }
                 }
@@ -311,16 +310,15 @@ namespace ELROTOR.KD.OpSpecDisplayApp
 
                             pnlBackImage.Size = new Size(w, l);
 
-                            using (MemoryStream ms = new MemoryStream((byte[])drImage["FileContents"]))
+                            // The stream stays open, since the image reads from it for as long as it lives.
+                            MemoryStream ms = new MemoryStream((byte[])drImage["FileContents"]);
+                            try
                             {
-                                try
-                                {
-                                    pbImage.Image = Image.FromStream(ms);
-                                }
-                                catch (Exception ex)
-                                {
-                                    Global.WriteLogFile("Error", ex.Message);
-                                }
+                                pbImage.Image = Image.FromStream(ms);
+                            }
+                            catch (Exception ex)
+                            {
+                                Global.WriteLogFile("Error", ex.Message);
                             }
                         }
                     }
@@ -337,10 +335,12 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                             {
                                 string azureFileName = drImage["AzureFileName"].ToString();
                                 byte[] result = new byte[0];
-                                // Downloads are cached by AzureFileName alone and kept for the
-                                // life of the form, so each blob is fetched once. A failed
-                                // download adds nothing, so it is tried again on the next display.
-                                if (!this._ImageDictionary.TryGetValue(azureFileName, out result))
+                                // Downloads are cached by container, directory and file name and
+                                // kept for the life of the form, so each blob is fetched once. A
+                                // failed download adds nothing, so it is tried again on the next
+                                // display.
+                                string cacheKey = string.Format("{0}/{1}/{2}", drImage["AzureContainer"], drImage["AzureDirectory"], azureFileName);
+                                if (!this._ImageDictionary.TryGetValue(cacheKey, out result))
                                 {
                                     AzureFileInfo azureFile = new AzureFileInfo();
                                     azureFile.FileName = azureFileName;
@@ -350,7 +350,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                                     azureFile.Directory = drImage["AzureDirectory"].ToString().ToLower();
 
                                     azureFile = AzureStorageManager.DownloadFile(azureFile);
-                                    this._ImageDictionary.Add(azureFileName, azureFile.Data);
+                                    this._ImageDictionary.Add(cacheKey, azureFile.Data);
                                     pbImage.Image = Image.FromStream(new MemoryStream(azureFile.Data));
                                 }
                                 else
@@ -454,7 +454,8 @@ namespace ELROTOR.KD.OpSpecDisplayApp
 
         private void ApplyConfig()
         {
-            timer.Interval = Config.SingleTone.Interval;
+            // A Windows Forms timer rejects an interval of 0, so 1000 ms is used instead.
+            timer.Interval = Config.SingleTone.Interval == 0 ? 1000 : Config.SingleTone.Interval;
             // The part of MonitorID before the first '.' is taken as the index into
             // Screen.AllScreens. A bad index throws, and OnLoad catches it.
             this.Location = Screen.AllScreens[int.Parse(Config.SingleTone.MonitorID.Split('.')[0])].WorkingArea.Location;
@@ -481,6 +482,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                     lblLineName.Text = Config.SingleTone.Line.Name;
                     ApplyConfig();
                     Config.SingleTone.Save();
+                    timer.Enabled = true;
                 }
             }
         }
@@ -643,7 +645,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                                             // The updater receives the file list name and this
                                             // program's file name. The application then exits so
                                             // its files can be replaced.
-                                            Process.Start(PROGRAMNAME, string.Format("\"{0}\" \"{1}\"", "ProgramInfo.xml", executingProgram));
+                                            Process.Start(startPath, string.Format("\"{0}\" \"{1}\"", "ProgramInfo.xml", executingProgram));
                                             Application.Exit();
                                         }
                                     }

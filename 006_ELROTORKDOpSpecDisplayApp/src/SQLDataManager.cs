@@ -23,7 +23,8 @@ namespace ELROTOR.KD.OpSpecDisplayApp
 
         /// <summary>
         /// Because this is async void, the caller cannot await it or see its exceptions. A failure
-        /// is logged and then leads straight to ReConnect.
+        /// is logged and then leads to ReConnect after a wait that does not hold the calling thread,
+        /// so a login that fails at once does not loop on the UI thread.
         /// </summary>
         public async static void Open()
         {
@@ -38,6 +39,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                 Global.WriteLogFile("Error", ex.Message);
 
                 // 접속 실패시 재접속 일정 간격으로 시도
+                await Task.Delay(1);
                 ReConnect();
             }
         }
@@ -65,7 +67,9 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                 {
                     /// 연결 상태 체크
                     /// 연결 실패시 Reconnect 해준다.
-                    if (_Connection.State == ConnectionState.Closed)
+                    // A connection that Close has let go of is no longer _Connection, so its
+                    // closing does not reconnect.
+                    if (s == _Connection && _Connection.State == ConnectionState.Closed)
                     {
                         ReConnect();
                     }
@@ -82,9 +86,10 @@ namespace ELROTOR.KD.OpSpecDisplayApp
         {
             if (_Connection != null)
             {
-                _Connection.Close();
-                _Connection.Dispose();
+                SqlConnection connection = _Connection;
                 _Connection = null;
+                connection.Close();
+                connection.Dispose();
             }
         }
 
