@@ -209,7 +209,7 @@ namespace ELROTOR.KD.MeasureDataTransfer
 
                     try
                     {
-                        if (_DataManager.IsConnected && _FileQueue.Count > 0)
+                        if (_FileQueue.Count > 0)
                         {
                             QueueItemInfo itemInfo = (QueueItemInfo)_FileQueue.Peek();
                             _Log.Debug(string.Format("Call DoProcessTerminalData :\t{0}", itemInfo.Packet));
