@@ -21,7 +21,7 @@ namespace Tests
         {
             File.Delete(Config.FilePath);
             Config.Reload();
-            Config config = Config.SingleTone;
+            Config config = Config.Singleton;
             config.SQLServer.IPAddress = StandIn.Server();
             config.SQLServer.UserID = "opspec_user";
             config.SQLServer.Password = StandIn.Password;
@@ -38,7 +38,7 @@ namespace Tests
         public static void Connect()
         {
             SQLDataManager.ReConnect();
-            if (!Wait.Until(() => SQLDataManager.IsOpend))
+            if (!Wait.Until(() => SQLDataManager.IsOpened))
             {
                 throw new TimeoutException("The SQL Server stand-in did not answer");
             }

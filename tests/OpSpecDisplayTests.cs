@@ -81,7 +81,7 @@ namespace Tests
                 Ui.Call(form, "timer_Tick", null, EventArgs.Empty);
                 Assert.Single(Slots(form));
 
-                Config.SingleTone.Terminal.TerminalID = "T0102";
+                Config.Singleton.Terminal.TerminalID = "T0102";
                 Ui.Call(form, "timer_Tick", null, EventArgs.Empty);
 
                 Assert.Empty(Slots(form));

@@ -20,9 +20,9 @@ namespace Tests
         {
             Config config = OpSpec.Reset();
             Config.Reload();
-            Assert.True(Config.SingleTone.Interval > 0);
-            Assert.Equal("0", Config.SingleTone.MonitorID);
-            Assert.Equal("", Config.SingleTone.SQLServer.IPAddress);
+            Assert.True(Config.Singleton.Interval > 0);
+            Assert.Equal("0", Config.Singleton.MonitorID);
+            Assert.Equal("", Config.Singleton.SQLServer.IPAddress);
 
             config = OpSpec.Reset();
             config.Line.Name = "Rotor Line 1";
@@ -32,15 +32,15 @@ namespace Tests
             config.Save();
             Config.Reload();
 
-            Assert.NotSame(config, Config.SingleTone);
-            Assert.Equal(StandIn.Server(), Config.SingleTone.SQLServer.IPAddress);
-            Assert.Equal(StandIn.Password, Config.SingleTone.SQLServer.Password);
-            Assert.Contains("Password=" + StandIn.Password, Config.SingleTone.SQLServer.ConnectionString);
-            Assert.Equal("Rotor Line 1", Config.SingleTone.Line.Name);
-            Assert.Equal("T0101", Config.SingleTone.Terminal.TerminalID);
-            Assert.Equal(1234, Config.SingleTone.Interval);
-            Assert.Equal("/tmp/ttyApp", Config.SingleTone.SerialPort.PortName);
-            Assert.Equal(Meltatra.SerialPortManager.BaudRates.br19200, Config.SingleTone.SerialPort.BaudRate);
+            Assert.NotSame(config, Config.Singleton);
+            Assert.Equal(StandIn.Server(), Config.Singleton.SQLServer.IPAddress);
+            Assert.Equal(StandIn.Password, Config.Singleton.SQLServer.Password);
+            Assert.Contains("Password=" + StandIn.Password, Config.Singleton.SQLServer.ConnectionString);
+            Assert.Equal("Rotor Line 1", Config.Singleton.Line.Name);
+            Assert.Equal("T0101", Config.Singleton.Terminal.TerminalID);
+            Assert.Equal(1234, Config.Singleton.Interval);
+            Assert.Equal("/tmp/ttyApp", Config.Singleton.SerialPort.PortName);
+            Assert.Equal(Meltatra.SerialPortManager.BaudRates.br19200, Config.Singleton.SerialPort.BaudRate);
         }
 
         [Fact]
@@ -52,7 +52,7 @@ namespace Tests
             SqlConnection.ClearAllPools();
             Thread.Sleep(1000);
 
-            Assert.False(SQLDataManager.IsOpend);
+            Assert.False(SQLDataManager.IsOpened);
             Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(), c => c.RemoteEndPoint.Port == StandIn.Port && c.State == TcpState.Established);
         }
 
@@ -103,14 +103,14 @@ namespace Tests
                 Assert.Equal("T0201", terminals.Rows[0].Cells["TerminalID"].Value);
                 terminals.Rows[0].Selected = true;
 
-                Assert.Equal("L02", Config.SingleTone.Line.Code);
-                Assert.Equal("Rotor Line 2", Config.SingleTone.Line.Name);
-                Assert.Equal("T0201", Config.SingleTone.Terminal.TerminalID);
+                Assert.Equal("L02", Config.Singleton.Line.Code);
+                Assert.Equal("Rotor Line 2", Config.Singleton.Line.Name);
+                Assert.Equal("T0201", Config.Singleton.Terminal.TerminalID);
                 Ui.Get<Button>(form, "btnOk").PerformClick();
                 Assert.Equal(DialogResult.OK, form.DialogResult);
                 form.Close();
             }
-            Assert.Equal("T0201", Config.SingleTone.Terminal.TerminalID);
+            Assert.Equal("T0201", Config.Singleton.Terminal.TerminalID);
 
             using (FormSetting form = new FormSetting())
             {
@@ -120,8 +120,8 @@ namespace Tests
                 Ui.Get<Button>(form, "btnCancel").PerformClick();
                 form.Close();
             }
-            Assert.Equal("L01", Config.SingleTone.Line.Code);
-            Assert.Equal("T0101", Config.SingleTone.Terminal.TerminalID);
+            Assert.Equal("L01", Config.Singleton.Line.Code);
+            Assert.Equal("T0101", Config.Singleton.Terminal.TerminalID);
         }
     }
 }

@@ -23,7 +23,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
         /// </summary>
         public static AzureFileInfo DownloadFile(AzureFileInfo file)
         {
-            CloudBlobClient client = CloudStorageAccount.Parse(Config.SingleTone.AzureConnectionString).CreateCloudBlobClient();
+            CloudBlobClient client = CloudStorageAccount.Parse(Config.Singleton.AzureConnectionString).CreateCloudBlobClient();
             CloudBlobContainer container = client.GetContainerReference(file.Container);
             string blobName = string.IsNullOrEmpty(file.Directory) ? file.FileName : string.Format("{0}/{1}", file.Directory, file.FileName);
 

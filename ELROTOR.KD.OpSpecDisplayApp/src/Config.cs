@@ -11,11 +11,11 @@ namespace ELROTOR.KD.OpSpecDisplayApp
     /// </summary>
     public class Config
     {
-        private static Config _SingleTone;
+        private static Config _Singleton;
 
-        public static Config SingleTone
+        public static Config Singleton
         {
-            get { return _SingleTone ?? (_SingleTone = Load()); }
+            get { return _Singleton ?? (_Singleton = Load()); }
         }
 
         public static string FilePath
@@ -75,7 +75,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
         /// </summary>
         public static void Reload()
         {
-            _SingleTone = Load();
+            _Singleton = Load();
         }
 
         private static Config Load()

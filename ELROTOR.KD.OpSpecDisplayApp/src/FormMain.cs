@@ -63,14 +63,14 @@ namespace ELROTOR.KD.OpSpecDisplayApp
 
             // Runs after ApplyConfig and sets the same value, so the interval is right even when
             // ApplyConfig threw.
-            timer.Interval = Config.SingleTone.Interval == 0 ? 1000 : Config.SingleTone.Interval;
+            timer.Interval = Config.Singleton.Interval == 0 ? 1000 : Config.Singleton.Interval;
 
             // The designer never enables the timer. Polling starts only because the finally block
             // in timer_Tick sets Enabled, so returning here leaves polling off until settings are
             // applied from the settings dialog.
-            if (string.IsNullOrEmpty(Config.SingleTone.SQLServer.IPAddress)
-                || string.IsNullOrEmpty(Config.SingleTone.Line.Code)
-                || string.IsNullOrEmpty(Config.SingleTone.Terminal.TerminalID))
+            if (string.IsNullOrEmpty(Config.Singleton.SQLServer.IPAddress)
+                || string.IsNullOrEmpty(Config.Singleton.Line.Code)
+                || string.IsNullOrEmpty(Config.Singleton.Terminal.TerminalID))
             {
                 return;
             }
@@ -209,9 +209,9 @@ namespace ELROTOR.KD.OpSpecDisplayApp
         {
             // These guards return before ClearControls, so the images already on screen stay when
             // nothing can be shown.
-            if (!SQLDataManager.IsOpend) return;
+            if (!SQLDataManager.IsOpened) return;
             if (ModelOpSpecInfo == null) return;
-            if (string.IsNullOrEmpty(Config.SingleTone.Terminal.TerminalID)) return;
+            if (string.IsNullOrEmpty(Config.Singleton.Terminal.TerminalID)) return;
             if (ModelOpSpecInfo.Tables.Count <= 0) return;
 
             ClearControls();
@@ -274,7 +274,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                 // "1.3" reads image bytes from FileContents. "2.0" reads from blob storage when a
                 // connection string is set, and from FileContents otherwise. Any other value shows
                 // no image.
-                if (Config.SingleTone.FrameworkVersion == "1.3")
+                if (Config.Singleton.FrameworkVersion == "1.3")
                 {
                     if (!drImage.IsNull("FileContents"))
                     {
@@ -299,9 +299,9 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                         }
                     }
                 }
-                else if (Config.SingleTone.FrameworkVersion == "2.0")
+                else if (Config.Singleton.FrameworkVersion == "2.0")
                 {
-                    if (string.IsNullOrEmpty(Config.SingleTone.AzureConnectionString))
+                    if (string.IsNullOrEmpty(Config.Singleton.AzureConnectionString))
                     {
                         if (!drImage.IsNull("FileContents"))
                         {
@@ -435,11 +435,11 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                 // Each barcode must begin with PackPrefix, because the buffer is cleared only on
                 // that byte. The suffix decodes everything gathered since the prefix. All other
                 // bytes are added to the buffer.
-                if (e.Buffer[i] == Config.SingleTone.SerialPort.PackPrefix)
+                if (e.Buffer[i] == Config.Singleton.SerialPort.PackPrefix)
                 {
                     e.SerialPort.ClearBuffer();
                 }
-                else if (e.Buffer[i] == Config.SingleTone.SerialPort.PackSuffix)
+                else if (e.Buffer[i] == Config.Singleton.SerialPort.PackSuffix)
                 {
                     string buf = e.SerialPort.SerialPort.Encoding.GetString(e.SerialPort.Buffer, 0, e.SerialPort.BufferOffset);
 
@@ -455,19 +455,19 @@ namespace ELROTOR.KD.OpSpecDisplayApp
         private void ApplyConfig()
         {
             // A Windows Forms timer rejects an interval of 0, so 1000 ms is used instead.
-            timer.Interval = Config.SingleTone.Interval == 0 ? 1000 : Config.SingleTone.Interval;
+            timer.Interval = Config.Singleton.Interval == 0 ? 1000 : Config.Singleton.Interval;
             // The part of MonitorID before the first '.' is taken as the index into
             // Screen.AllScreens. A bad index throws, and OnLoad catches it.
-            this.Location = Screen.AllScreens[int.Parse(Config.SingleTone.MonitorID.Split('.')[0])].WorkingArea.Location;
-            Meltatra.SerialPortManager.SerialManager.Open(Config.SingleTone.SerialPort.BaudRate
-                , Config.SingleTone.SerialPort.ParityBit
-                , Config.SingleTone.SerialPort.DataBit
-                , Config.SingleTone.SerialPort.StopBit
-                , Config.SingleTone.SerialPort.PortName);
+            this.Location = Screen.AllScreens[int.Parse(Config.Singleton.MonitorID.Split('.')[0])].WorkingArea.Location;
+            Meltatra.SerialPortManager.SerialManager.Open(Config.Singleton.SerialPort.BaudRate
+                , Config.Singleton.SerialPort.ParityBit
+                , Config.Singleton.SerialPort.DataBit
+                , Config.Singleton.SerialPort.StopBit
+                , Config.Singleton.SerialPort.PortName);
             // The form itself receives serial data through OnReceivedSerial.
-            Meltatra.SerialPortManager.SerialManager.StartListen(this, true, Config.SingleTone.SerialPort.PortName);
+            Meltatra.SerialPortManager.SerialManager.StartListen(this, true, Config.Singleton.SerialPort.PortName);
 
-            lblTerminalName.Text = Config.SingleTone.Terminal.TerminalID;
+            lblTerminalName.Text = Config.Singleton.Terminal.TerminalID;
             ClearControls();
         }
 
@@ -479,9 +479,9 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                 // if ApplyConfig does not throw.
                 if (frmSetting.ShowDialog(this) == DialogResult.OK)
                 {
-                    lblLineName.Text = Config.SingleTone.Line.Name;
+                    lblLineName.Text = Config.Singleton.Line.Name;
                     ApplyConfig();
-                    Config.SingleTone.Save();
+                    Config.Singleton.Save();
                     timer.Enabled = true;
                 }
             }
@@ -498,28 +498,28 @@ namespace ELROTOR.KD.OpSpecDisplayApp
 
         private void CheckUpgrade()
         {
-            if (!string.IsNullOrEmpty(Config.SingleTone.SQLServer.Password))
+            if (!string.IsNullOrEmpty(Config.Singleton.SQLServer.Password))
             {
                 // The version check runs on a worker thread so the database call does not hold up
                 // form load.
                 Thread thread = new Thread(new ThreadStart
                 (delegate ()
                 {
-                    if (!string.IsNullOrEmpty(Config.SingleTone.SQLServer.Password))
+                    if (!string.IsNullOrEmpty(Config.Singleton.SQLServer.Password))
                     {
                         try
                         {
-                            using (SqlConnection conn = new SqlConnection(Config.SingleTone.SQLServer.ConnectionString))
+                            using (SqlConnection conn = new SqlConnection(Config.Singleton.SQLServer.ConnectionString))
                             {
                                 conn.Open();
 
-                                if (!string.IsNullOrEmpty(Config.SingleTone.SystemCode))
+                                if (!string.IsNullOrEmpty(Config.Singleton.SystemCode))
                                 {
 
                                     using (SqlCommand command = new SqlCommand("usp_DoCheckNewVersion", conn))
                                     {
                                         command.CommandType = CommandType.StoredProcedure;
-                                        command.Parameters.AddWithValue("@pSystemCode", Config.SingleTone.SystemCode);
+                                        command.Parameters.AddWithValue("@pSystemCode", Config.Singleton.SystemCode);
                                         command.Parameters.AddWithValue("@pPlatform", "Any");
                                         command.Parameters.AddWithValue("@pProgramName", "SmartApp");
 
@@ -567,18 +567,18 @@ namespace ELROTOR.KD.OpSpecDisplayApp
 
         private void Upgrade()
         {
-            if (!string.IsNullOrEmpty(Config.SingleTone.SQLServer.Password))
+            if (!string.IsNullOrEmpty(Config.Singleton.SQLServer.Password))
             {
                 try
                 {
-                    using (SqlConnection conn = new SqlConnection(Config.SingleTone.SQLServer.ConnectionString))
+                    using (SqlConnection conn = new SqlConnection(Config.Singleton.SQLServer.ConnectionString))
                     {
                         conn.Open();
 
                         using (SqlCommand command = new SqlCommand("usp_GetProgramInfo", conn))
                         {
                             command.CommandType = CommandType.StoredProcedure;
-                            command.Parameters.AddWithValue("@pSystemCode", Config.SingleTone.SystemCode);
+                            command.Parameters.AddWithValue("@pSystemCode", Config.Singleton.SystemCode);
                             command.Parameters.AddWithValue("@pPlatform", "Any");
                             command.Parameters.AddWithValue("@pProgramName", "SmartApp");
 

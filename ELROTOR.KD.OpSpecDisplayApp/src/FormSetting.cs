@@ -23,8 +23,8 @@ namespace ELROTOR.KD.OpSpecDisplayApp
         {
             base.OnLoad(e);
 
-            pgConfig.SelectedObject = Config.SingleTone;
-            lblTerminal.Text = Config.SingleTone.Terminal.TerminalID;
+            pgConfig.SelectedObject = Config.Singleton;
+            lblTerminal.Text = Config.Singleton.Terminal.TerminalID;
             LoadInfo();
         }
 
@@ -45,7 +45,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
         /// </summary>
         private void LoadInfo()
         {
-            if (!SQLDataManager.IsOpend)
+            if (!SQLDataManager.IsOpened)
             {
                 lblStatus.Text = "Database is not connected";
                 return;
@@ -61,7 +61,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                 cboLine.DisplayMember = "LineName";
                 cboLine.ValueMember = "LineCode";
                 cboLine.DataSource = SQLDataManager.GetLineInfo();
-                cboLine.SelectedValue = Config.SingleTone.Line.Code;
+                cboLine.SelectedValue = Config.Singleton.Line.Code;
 
                 LoadTerminals();
             }
@@ -82,7 +82,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
 
             foreach (DataGridViewRow row in pgTerminal.Rows)
             {
-                row.Selected = row.Cells["TerminalID"].Value.ToString() == Config.SingleTone.Terminal.TerminalID;
+                row.Selected = row.Cells["TerminalID"].Value.ToString() == Config.Singleton.Terminal.TerminalID;
             }
         }
 
@@ -97,8 +97,8 @@ namespace ELROTOR.KD.OpSpecDisplayApp
 
             if (_Loading || line == null) return;
 
-            Config.SingleTone.Line.Code = line["LineCode"].ToString();
-            Config.SingleTone.Line.Name = line["LineName"].ToString();
+            Config.Singleton.Line.Code = line["LineCode"].ToString();
+            Config.Singleton.Line.Name = line["LineName"].ToString();
 
             try
             {
@@ -119,8 +119,8 @@ namespace ELROTOR.KD.OpSpecDisplayApp
 
             if (terminal.Rows.Count > 0)
             {
-                Config.SingleTone.Terminal.TerminalID = terminal.Rows[0]["TerminalID"].ToString();
-                lblTerminal.Text = Config.SingleTone.Terminal.TerminalID;
+                Config.Singleton.Terminal.TerminalID = terminal.Rows[0]["TerminalID"].ToString();
+                lblTerminal.Text = Config.Singleton.Terminal.TerminalID;
             }
         }
 
@@ -136,7 +136,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
 
         private void tmrConnect_Tick(object sender, EventArgs e)
         {
-            if (SQLDataManager.IsOpend)
+            if (SQLDataManager.IsOpened)
             {
                 tmrConnect.Stop();
                 LoadInfo();

@@ -47,7 +47,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
         /// <summary>
         /// DB 서버가 접속 되어 있는지 여부
         /// </summary>
-        public static bool IsOpend
+        public static bool IsOpened
         {
             get { return (_Connection != null && _Connection.State == ConnectionState.Open); }
         }
@@ -62,7 +62,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
             if (_Connection == null)
             {
                 _Connection = new SqlConnection();
-                _Connection.ConnectionString = Config.SingleTone.SQLServer.ConnectionString;
+                _Connection.ConnectionString = Config.Singleton.SQLServer.ConnectionString;
                 _Connection.StateChange += (s, e) => 
                 {
                     /// 연결 상태 체크
@@ -120,7 +120,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
 
             // When FrameworkVersion is "2.0", procedure names get the "MES." schema prefix and an
             // extra @pSystemCode parameter. For any other value, the unqualified name is used.
-            if (Config.SingleTone.FrameworkVersion == "2.0")
+            if (Config.Singleton.FrameworkVersion == "2.0")
             {
                 sprocName = string.Format("{0}.{1}", schema, sprocName);
             }
@@ -128,7 +128,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
             // Unlike the other queries, this one opens its own short-lived connection, so it does
             // not depend on the shared _Connection being open. The adapter opens and closes it
             // around Fill.
-            using (SqlConnection connection = new SqlConnection(Config.SingleTone.SQLServer.ConnectionString))
+            using (SqlConnection connection = new SqlConnection(Config.Singleton.SQLServer.ConnectionString))
             {
                 using (SqlCommand command = new SqlCommand(sprocName, connection))
                 {
@@ -140,12 +140,12 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                         {
                             command.CommandType = CommandType.StoredProcedure;
 
-                            if (Config.SingleTone.FrameworkVersion == "2.0")
+                            if (Config.Singleton.FrameworkVersion == "2.0")
                             {
-                                command.Parameters.AddWithValue("@pSystemCode", Config.SingleTone.SystemCode);
+                                command.Parameters.AddWithValue("@pSystemCode", Config.Singleton.SystemCode);
                             }
 
-                            command.Parameters.AddWithValue("@pTerminalID", Config.SingleTone.Terminal.TerminalID);
+                            command.Parameters.AddWithValue("@pTerminalID", Config.Singleton.Terminal.TerminalID);
                             command.Parameters.AddWithValue("@pBarcode", barcode);
                             adapter.Fill(dataSet);
 
@@ -161,13 +161,13 @@ namespace ELROTOR.KD.OpSpecDisplayApp
             string schema = "MES";
             string sprocName = "usp_SmartApp_GetCompanyInfo";
 
-            if (Config.SingleTone.FrameworkVersion == "2.0")
+            if (Config.Singleton.FrameworkVersion == "2.0")
             {
                 sprocName = string.Format("{0}.{1}", schema, sprocName);
             }
 
             // These queries use the shared _Connection, which is null when the link is down, so
-            // they depend on IsOpend being true. If the connection is closed, Fill opens it and
+            // they depend on IsOpened being true. If the connection is closed, Fill opens it and
             // then closes it again.
             using (SqlCommand command = new SqlCommand(sprocName, _Connection))
             {
@@ -179,9 +179,9 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                     {
                         command.CommandType = CommandType.StoredProcedure;
 
-                        if (Config.SingleTone.FrameworkVersion == "2.0")
+                        if (Config.Singleton.FrameworkVersion == "2.0")
                         {
-                            command.Parameters.AddWithValue("@pSystemCode", Config.SingleTone.SystemCode);
+                            command.Parameters.AddWithValue("@pSystemCode", Config.Singleton.SystemCode);
                         }
 
                         adapter.Fill(dataTable);
@@ -197,7 +197,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
             string schema = "MES";
             string sprocName = "usp_SmartApp_GetWorkCenterInfo";
 
-            if (Config.SingleTone.FrameworkVersion == "2.0")
+            if (Config.Singleton.FrameworkVersion == "2.0")
             {
                 sprocName = string.Format("{0}.{1}", schema, sprocName);
             }
@@ -211,8 +211,8 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                         command.CommandType = CommandType.StoredProcedure;
                         // GetWorkCenterInfo and GetLineInfo never add @pSystemCode, even when
                         // FrameworkVersion is "2.0".
-                        command.Parameters.AddWithValue("@pCompanyCode", Config.SingleTone.CompanyCode);
-                        command.Parameters.AddWithValue("@pWorkCenterCode", Config.SingleTone.WorkCenterCode);
+                        command.Parameters.AddWithValue("@pCompanyCode", Config.Singleton.CompanyCode);
+                        command.Parameters.AddWithValue("@pWorkCenterCode", Config.Singleton.WorkCenterCode);
 
                         adapter.Fill(dataTable);
 
@@ -227,7 +227,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
             string schema = "MES";
             string sprocName = "usp_SmartApp_GetLineInfo";
 
-            if (Config.SingleTone.FrameworkVersion == "2.0")
+            if (Config.Singleton.FrameworkVersion == "2.0")
             {
                 sprocName = string.Format("{0}.{1}", schema, sprocName);
             }
@@ -239,7 +239,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                     using (DataTable dataTable = new DataTable())
                     {
                         command.CommandType = CommandType.StoredProcedure;
-                        command.Parameters.AddWithValue("@pWorkCenterCode", Config.SingleTone.WorkCenterCode);
+                        command.Parameters.AddWithValue("@pWorkCenterCode", Config.Singleton.WorkCenterCode);
 
                         adapter.Fill(dataTable);
 
@@ -254,7 +254,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
             string schema = "MES";
             string sprocName = "usp_SmartApp_GetTerminalList";
 
-            if (Config.SingleTone.FrameworkVersion == "2.0")
+            if (Config.Singleton.FrameworkVersion == "2.0")
             {
                 sprocName = string.Format("{0}.{1}", schema, sprocName);
             }
@@ -266,10 +266,10 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                     using (DataTable dataTable = new DataTable())
                     {
                         command.CommandType = CommandType.StoredProcedure;
-                        command.Parameters.AddWithValue("@pWorkCenterCode", Config.SingleTone.WorkCenterCode);
+                        command.Parameters.AddWithValue("@pWorkCenterCode", Config.Singleton.WorkCenterCode);
                         // The terminal list is filtered by the currently configured line, so
-                        // Config.SingleTone.Line must already be set.
-                        command.Parameters.AddWithValue("@pLineCode", Config.SingleTone.Line.Code);
+                        // Config.Singleton.Line must already be set.
+                        command.Parameters.AddWithValue("@pLineCode", Config.Singleton.Line.Code);
 
                         adapter.Fill(dataTable);
 
@@ -284,7 +284,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
             string schema = "MES";
             string sprocName = "usp_SmartApp_GetTerminalInfo";
 
-            if (Config.SingleTone.FrameworkVersion == "2.0")
+            if (Config.Singleton.FrameworkVersion == "2.0")
             {
                 sprocName = string.Format("{0}.{1}", schema, sprocName);
             }
@@ -297,9 +297,9 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                     {
                         command.CommandType = CommandType.StoredProcedure;
 
-                        if (Config.SingleTone.FrameworkVersion == "2.0")
+                        if (Config.Singleton.FrameworkVersion == "2.0")
                         {
-                            command.Parameters.AddWithValue("@pSystemCode", Config.SingleTone.SystemCode);
+                            command.Parameters.AddWithValue("@pSystemCode", Config.Singleton.SystemCode);
                         }
 
                         command.Parameters.AddWithValue("@pTerminalID", terminalID);
