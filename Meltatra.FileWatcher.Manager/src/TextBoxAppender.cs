@@ -21,9 +21,9 @@ namespace Meltatra.FileWatcher.Manager
 
         private object _SyncRoot = new object();
 
-        public TextBoxAppender(TextBox memoEdit)
+        public TextBoxAppender(TextBox textBox)
         {
-            _TextBox = memoEdit;
+            _TextBox = textBox;
         }
 
         protected override void OnClose()

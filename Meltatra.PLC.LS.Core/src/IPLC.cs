@@ -2,7 +2,7 @@ using System;
 
 namespace Meltatra.PLC.LS.Core
 {
-    public delegate void ExceptionHandler(object sender,Exception exeption);
+    public delegate void ExceptionHandler(object sender,Exception exception);
     public interface IPLC
     {
         event EventHandler Connected;

@@ -4,7 +4,7 @@ using System.ComponentModel;
 
 namespace Meltatra.PLC.Mitsubishi.Core
 {
-    public delegate void ExceptionHandler(object sender, Exception exeption);
+    public delegate void ExceptionHandler(object sender, Exception exception);
 
     public interface IPLC
     {

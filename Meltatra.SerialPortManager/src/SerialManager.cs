@@ -18,7 +18,7 @@ namespace Meltatra.SerialPortManager
 
     {
 
-        private delegate void ReceivedSerialInvoke(ISerialPortListener listner, ReceivedSerialEventArgs e);
+        private delegate void ReceivedSerialInvoke(ISerialPortListener listener, ReceivedSerialEventArgs e);
 
         /// <summary>
         /// Kept as one static delegate so each Control.Invoke call reuses it.
@@ -159,7 +159,7 @@ namespace Meltatra.SerialPortManager
 
                 // Matching listeners are copied out under the lock so callbacks run without
                 // holding it; a listener may then call StopListen or StartListen without deadlock.
-                List<SerialListenerInfo> _FireEvents = new List<SerialListenerInfo>();
+                List<SerialListenerInfo> fireEvents = new List<SerialListenerInfo>();
 
                 // FireEvents
                 lock (_Listeners)
@@ -170,7 +170,7 @@ namespace Meltatra.SerialPortManager
 			{
                         	if (Array.IndexOf(s.ListenPorts, info.Port) >= 0)
                         	{
-                        	    _FireEvents.Add(s);
+                        	    fireEvents.Add(s);
                         	}
 
 			}
@@ -182,7 +182,7 @@ namespace Meltatra.SerialPortManager
 
 
 
-                foreach (SerialListenerInfo li in _FireEvents)
+                foreach (SerialListenerInfo li in fireEvents)
                 {
 
                     Control control = (li.Listener as Control);
