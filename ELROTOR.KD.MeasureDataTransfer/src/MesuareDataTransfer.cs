@@ -321,7 +321,7 @@ namespace ELROTOR.KD.MeasureDataTransfer
                     int lineIndex = 1;
                     foreach (var line in allLines)
                     {
-                        _Log.Debug((string.Format(" Try to process line[{0}] of {1} :\t{2}", lineIndex++, file, line)));
+                        _Log.Debug(string.Format(" Try to process line[{0}] of {1} :\t{2}", lineIndex++, file, line));
 
                         try
                         {

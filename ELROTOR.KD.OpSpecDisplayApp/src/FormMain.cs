@@ -154,13 +154,13 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                 if (materialCode != _MaterialCode)
                 {
                     _MaterialCode = materialCode;
-                    lblModelCode.Text = ModelOpSpecInfo.Tables[0].Rows[0]["MaterialCode"].ToString();
+                    lblModelCode.Text = materialCode;
                     lblModelName.Text = ModelOpSpecInfo.Tables[0].Rows[0]["MaterialName"].ToString();
                     _OpElementIndex = 0;
                     this.CheckOpElement();
                 }
 
-                this.GetModelOpSpecInfo();
+                this.ShowNextPage();
             }
             else
             {
@@ -170,7 +170,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
         
         private void CheckOpElement()
         {
-            // _OpElementIndex must be below the row count, which CheckModel and GetModelOpSpecInfo
+            // _OpElementIndex must be below the row count, which CheckModel and ShowNextPage
             // keep true.
             string opRouteCode = ModelOpSpecInfo.Tables[0].Rows[_OpElementIndex]["OpRouteCode"].ToString();
             string opElementCode = ModelOpSpecInfo.Tables[0].Rows[_OpElementIndex]["OpElementCode"].ToString();
@@ -185,7 +185,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
             _ImageIndex = 0;
         }
 
-        private void GetModelOpSpecInfo()
+        private void ShowNextPage()
         {            
             // _ImageIndex holds the next page to show. Once it passes the last page, the rotation
             // moves to the next op element and wraps to the first after the last, so each tick or
@@ -201,11 +201,11 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                 CheckOpElement();
             }
 
-            DisplayToDataSet();
+            DisplayPage();
             _ImageIndex++;
         }
 
-        private void DisplayToDataSet()
+        private void DisplayPage()
         {
             // These guards return before ClearControls, so the images already on screen stay when
             // nothing can be shown.
@@ -334,7 +334,7 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                             try
                             {
                                 string azureFileName = drImage["AzureFileName"].ToString();
-                                byte[] result = new byte[0];
+                                byte[] result;
                                 // Downloads are cached by container, directory and file name and
                                 // kept for the life of the form, so each blob is fetched once. A
                                 // failed download adds nothing, so it is tried again on the next
@@ -524,7 +524,6 @@ namespace ELROTOR.KD.OpSpecDisplayApp
                                         command.Parameters.AddWithValue("@pProgramName", "SmartApp");
 
                                         string programInfoPath = Path.Combine(Application.StartupPath, "ProgramInfo.xml");
-                                        string programBakInfoPath = Path.Combine(Application.StartupPath, "ProgramInfo.bak");
                                         if (File.Exists(programInfoPath))
                                         {
 
